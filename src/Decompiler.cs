@@ -20,12 +20,12 @@ public class Decompiler
     		string library =  args[0];
     		string output = args[1];
 
-    		IAssemblyResolver resolver = new DefaultAssemblyResolver();
+    		DefaultAssemblyResolver resolver = new DefaultAssemblyResolver();
     		// Search directories are the sibling folders of the library's own folder, so for
     		// "bin/Release/Lib.dll" every folder under "bin" is searched for referenced libraries.
     		var path = Path.GetDirectoryName(Path.GetDirectoryName(library));
     		foreach(string s in Directory.GetDirectories(path)) {
-    			((DefaultAssemblyResolver)resolver).AddSearchDirectory(s);
+    			resolver.AddSearchDirectory(s);
 	    	}
 
     		AssemblyDefinition assembly = AssemblyDefinition.ReadAssembly(library, new ReaderParameters { AssemblyResolver = resolver });
